@@ -54,6 +54,8 @@ namespace KNmVacacWCF
             var items = value as object[];
             if (items != null)
                 return "{" + string.Join(", ", items.Select(Show)) + "}";
+            if (value is string)
+                return "\"" + value + "\"";
             return value == null ? "null" : value.ToString();
         }
 
