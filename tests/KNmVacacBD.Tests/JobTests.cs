@@ -29,9 +29,8 @@ namespace KNmVacacBD.Tests
         [Fact]
         public void ProgramLogin_AcceptsUserAndRefusesEmptyOne()
         {
-            using (var client = new KNmVacac())
+            using (var client = Client.Connected(Port))
             {
-                client.Set_Appserver("localhost:" + Port, "KNmVacacWCF");
                 object dataOut;
                 string error;
                 Assert.Equal(0, client.ProgramLogin(new object[] { "ana" }, out dataOut, out error));

@@ -48,9 +48,8 @@ namespace KNmVacacBD.Tests
         [Fact]
         public void Reconnect_WhoseStoredLoginIsRefused_ThrowsServerText()
         {
-            using (var client = new KNmVacac())
+            using (var client = Client.Connected(Port))
             {
-                client.Set_Appserver("localhost:" + Port, "KNmVacacWCF");
                 object dataOut;
                 string error;
                 Assert.Equal(1, client.ProgramLogin(new object[] { "" }, out dataOut, out error));
