@@ -78,8 +78,10 @@ namespace KNmVacacBD
         }
 
         /// <summary>
-        /// Retries once after CommunicationException or TimeoutException. An exception from the
-        /// retry is raised outside this try, so it reaches COM without being converted here.
+        /// Retries once after CommunicationException. An exception from the retry is raised outside
+        /// this try, so it reaches COM without being converted here. After a TimeoutException the
+        /// server may already have applied the delta, so it logs in again on a new channel without
+        /// sending the delta again, and reports the idle-timeout text.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -119,20 +121,10 @@ namespace KNmVacacBD
                     return dt1;
                 }
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException exc)
             {
                 InicializaServer();
-                object dt2;
-                dt2 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (dt2 == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return dt2;
-                }
+                throw new COMException(exc.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -589,8 +581,10 @@ namespace KNmVacacBD
         }
 
         /// <summary>
-        /// Retries once after a lost connection or a timeout, after a new channel and login. The
-        /// retry casts pDataIN again and runs outside the try, so its errors are not converted.
+        /// Retries once after a lost connection, after a new channel and login. The retry casts
+        /// pDataIN again and runs outside the try, so its errors are not converted. After a timeout
+        /// the server may already have run the statement, so it logs in again without running it
+        /// again, and reports the idle-timeout text.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out Object pDataOUT, out string pStError)
         {
@@ -615,14 +609,10 @@ namespace KNmVacacBD
                 pDataOUT = data;
                 return retorno;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException exc)
             {
                 InicializaServer();
-                object[] _data1 = (object[])pDataIN;
-                Object[] data;
-                int retorno = com.EjecutarSQL(_data1, out data, out pStError);
-                pDataOUT = data;
-                return retorno;
+                throw new COMException(exc.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {
