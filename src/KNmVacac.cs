@@ -52,8 +52,7 @@ namespace KNmVacacBD
         {
             this.Set_Appserver(this.g_valueA, this.g_valueB);
 
-            // A return of 1 means the service rejected the login. A 0 that ProgramLogin returns
-            // after a connection error does not throw here.
+            // A return of 1 means the service rejected the login or the connection failed.
             if (this.ProgramLogin(this.g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -66,8 +65,10 @@ namespace KNmVacacBD
             this.g_valueA = valueA;
             this.g_valueB = valueB;
 
-            // Only the channel is kept from the wrapper. Any earlier channel is simply no longer
-            // referenced.
+            // Only the channel is kept from the wrapper. Any earlier channel is aborted, so its
+            // connection is not left open.
+            if (com != null)
+                ((System.ServiceModel.ICommunicationObject)com).Abort();
             var serviceWrapper = new ServiceWrapper<IKNmVacacWCF>(valueA, valueB);
             com = serviceWrapper.Channel;
         }
@@ -386,13 +387,13 @@ namespace KNmVacacBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException exc)
             {
                 p_data_out = 0;
                 p_txtError =exc.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
@@ -652,7 +653,7 @@ namespace KNmVacacBD
         
         /// <summary>
         /// A faulted channel is aborted, because Close on a faulted channel throws. Any other state
-        /// is closed normally.
+        /// is closed normally, and aborted when Close fails or times out.
         /// </summary>
         public void Dispose()
         {
@@ -665,7 +666,18 @@ namespace KNmVacacBD
                 }
                 else
                 {
-                    ((System.ServiceModel.ICommunicationObject)com).Close();
+                    try
+                    {
+                        ((System.ServiceModel.ICommunicationObject)com).Close();
+                    }
+                    catch (System.ServiceModel.CommunicationException)
+                    {
+                        ((System.ServiceModel.ICommunicationObject)com).Abort();
+                    }
+                    catch (System.TimeoutException)
+                    {
+                        ((System.ServiceModel.ICommunicationObject)com).Abort();
+                    }
                 }
             }
         }
