@@ -110,16 +110,15 @@ namespace KNmVacacBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object dt1;
-                dt1 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                dt = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
-                if (dt1 == null)
+                if (dt == null)
                 {
                     return DBNull.Value;
                 }
                 else
                 {
-                    return dt1;
+                    return dt;
                 }
             }
             catch (System.TimeoutException exc)
@@ -161,7 +160,6 @@ namespace KNmVacacBD
             }
 
             object data;
-            object data1;
 
             try
             {
@@ -178,21 +176,20 @@ namespace KNmVacacBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                data1 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref data2, ref OwnerData);
+                data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref data2, ref OwnerData);
 
                 Params = "";
 
-                return data1;
+                return data;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object data2t;
-                data2t = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref data2, ref OwnerData);
+                data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref data2, ref OwnerData);
 
                 Params = "";
 
-                return data2t;
+                return data;
             }
             catch (Exception e)
             {
@@ -535,8 +532,7 @@ namespace KNmVacacBD
             try
             {
                 object[] _data = (object[])pDataIN;
-                int var = com.GenerarRMT(_data);
-                return var;
+                return com.GenerarRMT(_data);
             }
             catch (System.ServiceModel.FaultException ex)
             {
