@@ -37,8 +37,8 @@ namespace KNmVacacBD
         /// Connection values kept from Set_Appserver so a reconnect can build the same channel
         /// again.
         /// </summary>
-        private String g_valueA = null;
-        private string g_valueB = null;
+        private String g_server = null;
+        private string g_service = null;
         public KNmVacac()
         {
         }
@@ -50,7 +50,7 @@ namespace KNmVacacBD
         /// </summary>
         private void InicializaServer()
         {
-            this.Set_Appserver(this.g_valueA, this.g_valueB);
+            this.Set_Appserver(this.g_server, this.g_service);
 
             // A return of 1 means the service rejected the login or the connection failed.
             if (this.ProgramLogin(this.g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -62,8 +62,8 @@ namespace KNmVacacBD
         public void Set_Appserver(string valueA,string valueB)
         {
         
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
+            this.g_server = valueA;
+            this.g_service = valueB;
 
             // Only the channel is kept from the wrapper. Any earlier channel is aborted, so its
             // connection is not left open.
@@ -147,15 +147,15 @@ namespace KNmVacacBD
             if (Params is System.DBNull)
                 Params = "";
 
-            object[] data2;
+            object[] _Params;
 
             // A lone scalar is wrapped as a one-element array. For example, 5 is sent as { 5 }.
             if (Params is object[] && !(Params is System.DBNull))
-                data2 = (object[])(Params);
+                _Params = (object[])(Params);
             else
             {
-                data2 = new object[1];
-                data2[0] = Params;
+                _Params = new object[1];
+                _Params[0] = Params;
 
             }
 
@@ -163,7 +163,7 @@ namespace KNmVacacBD
 
             try
             {
-                data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref data2, ref OwnerData);
+                data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
 
                 Params = "";
 
@@ -176,7 +176,7 @@ namespace KNmVacacBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref data2, ref OwnerData);
+                data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
 
                 Params = "";
 
@@ -185,7 +185,7 @@ namespace KNmVacacBD
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref data2, ref OwnerData);
+                data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
 
                 Params = "";
 
